@@ -1,4 +1,3 @@
-using Helper;
 using Plugin.SimpleAudioPlayer;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Helper.Artifacts;
+using static loopChamp.Helper.Artifacts;
 
 namespace loopChamp.Views
 {

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Helper.Artifacts;
-using Plugin.MtAdmob;
+using static loopChamp.Helper.Artifacts;
 
 namespace loopChamp.Views
 {

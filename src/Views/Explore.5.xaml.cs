@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 using Plugin.SimpleAudioPlayer;
 using Newtonsoft.Json;
 using Plugin.Settings;
-using loopChamp.Helper;
+using static loopChamp.Helper;
 using Xamarin.Essentials;
 using Item = loopChamp.Helper.Artifacts.Item;
 

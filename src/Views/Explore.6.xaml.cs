@@ -1,25 +1,17 @@
 using Xamarin.Forms;
-using loopChamp.Classes.Essentials;
-using loopChamp.Classes.Data;
 using Newtonsoft.Json;
 using System;
-using Helper;
-using Helper.Actors;
-using Helper.Artifacts;
-using Helper.Maps;
 using System.Linq;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using Plugin.Settings;
 using MarcTron.Plugin;
-using static Helper.Artifacts;
+using static loopChamp.Helper.Artifacts;
 using Plugin.InAppBilling;
 using Plugin.SimpleAudioPlayer;
 using System.Diagnostics;
-using MarcTron.Plugin.Enum;
 using MarcTron.Plugin.CustomEventArgs;
-using MarcTron.Plugin.Constant;
 using Newtonsoft.Json.Linq;
 
 namespace loopChamp.Views

@@ -4,8 +4,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using System.Linq;
-using Plugin.MtAdmob;
-using Plugin.MtAdmob.Interface;
 using System.Diagnostics;
 using Plugin.InAppBilling;
 

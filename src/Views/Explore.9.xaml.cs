@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Plugin.InAppBilling;
-using loopChamp.Services;
-using loopChamp.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

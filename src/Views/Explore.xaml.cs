@@ -1,6 +1,5 @@
-using loopChamp.Helper;
+using static loopChamp.Helper;
 using MarcTron.Plugin;
-using MarcTron.Plugin.Args;
 using Plugin.InAppBilling;
 using Plugin.Settings;
 using Plugin.SimpleAudioPlayer;
@@ -98,6 +97,47 @@ namespace loopChamp.Views
         Artifacts.Summary summary = new Artifacts.Summary();
 
         bool _shouldSetAdEvents = true;
+
+        Artifacts.Being player;
+        Artifacts.Being currentMob;
+        Artifacts.Being spawnmob;
+        Artifacts.Item item;
+        Artifacts.Item tile;
+        Artifacts.PathTile pathTile;
+        Artifacts.PathTile spellCastPathTile;
+        string selectedTile;
+        int loopCount;
+        int walkLoc;
+        int corruptAmount;
+        int mobCount;
+        int mobCombinedHealth;
+        int upgradeModifier;
+        int finalModifier;
+        int highDifficulty;
+        int shrineCount;
+        int bridgeCount;
+        int swampCount;
+        int tempPowerBuff;
+        double healBuff;
+        double blackSmithBuff;
+        bool loadGame;
+        bool removeAds;
+        bool devMode;
+        bool isDebug;
+        bool optionSpeed;
+        bool optionMute;
+        bool pauseGame;
+        bool perksApplied;
+        bool fightb;
+        bool genLoopComplete;
+        bool genLoopError;
+        bool dualWeild;
+        bool spellCast;
+        bool killedBoss;
+        bool videoAdRewarded;
+        bool videoAdIsLoaded;
+        bool rewardAdIsPlaying;
+        bool unlockSP;
 
 
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
-using Plugin.MtAdmob;
 using Plugin.SimpleAudioPlayer;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
@@ -14,12 +13,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using loopChamp.Resx;
-using Helper;
-using Helper.Artifacts;
+using static loopChamp.Helper.Artifacts;
 
 
-using loopChamp.Model;
 
 namespace loopChamp.Views
 {

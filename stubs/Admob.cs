@@ -1,0 +1,88 @@
+// Stand-in for the MarcTron.Plugin ad service: videos and interstitials "load" at once, and
+// showing one prints that an ad showed and raises the events a real ad raises.
+using System;
+using System.Collections.Generic;
+using MarcTron.Plugin.CustomEventArgs;
+
+namespace MarcTron.Plugin.CustomEventArgs
+{
+    public class MTEventArgs : EventArgs
+    {
+    }
+}
+
+namespace MarcTron.Plugin
+{
+    public interface IMTAdmob
+    {
+        List<string> TestDevices { get; set; }
+
+        event EventHandler<MTEventArgs> OnRewarded;
+        event EventHandler<MTEventArgs> OnRewardedVideoAdFailedToLoad;
+        event EventHandler OnRewardedVideoAdLoaded;
+        event EventHandler OnRewardedVideoAdCompleted;
+        event EventHandler OnRewardedVideoStarted;
+
+        void LoadRewardedVideo(string adUnit);
+        bool IsRewardedVideoLoaded();
+        void ShowRewardedVideo();
+        void LoadInterstitial(string adUnit);
+        bool IsInterstitialLoaded();
+        void ShowInterstitial();
+    }
+
+    public static class CrossMTAdmob
+    {
+        static readonly Lazy<IMTAdmob> current = new Lazy<IMTAdmob>(() => new AdService());
+
+        public static IMTAdmob Current => current.Value;
+    }
+
+    class AdService : IMTAdmob
+    {
+        bool rewardedLoaded;
+        bool interstitialLoaded;
+
+        public List<string> TestDevices { get; set; } = new List<string>();
+
+        public event EventHandler<MTEventArgs> OnRewarded;
+        public event EventHandler<MTEventArgs> OnRewardedVideoAdFailedToLoad;
+        public event EventHandler OnRewardedVideoAdLoaded;
+        public event EventHandler OnRewardedVideoAdCompleted;
+        public event EventHandler OnRewardedVideoStarted;
+
+        public void LoadRewardedVideo(string adUnit)
+        {
+            rewardedLoaded = true;
+            OnRewardedVideoAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool IsRewardedVideoLoaded() => rewardedLoaded;
+
+        public void ShowRewardedVideo()
+        {
+            if (!rewardedLoaded)
+            {
+                OnRewardedVideoAdFailedToLoad?.Invoke(this, new MTEventArgs());
+                return;
+            }
+            rewardedLoaded = false;
+            Console.WriteLine("[ads] rewarded video showed");
+            OnRewardedVideoStarted?.Invoke(this, EventArgs.Empty);
+            OnRewarded?.Invoke(this, new MTEventArgs());
+            OnRewardedVideoAdCompleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void LoadInterstitial(string adUnit) => interstitialLoaded = true;
+
+        public bool IsInterstitialLoaded() => interstitialLoaded;
+
+        public void ShowInterstitial()
+        {
+            if (!interstitialLoaded)
+                return;
+            interstitialLoaded = false;
+            Console.WriteLine("[ads] interstitial showed");
+        }
+    }
+}
