@@ -1,5 +1,5 @@
-// Stand-in for the MarcTron.Plugin ad service: videos and interstitials "load" at once, and
-// showing one prints that an ad showed and raises the events a real ad raises.
+// Stand-in for the MarcTron.Plugin ad service: videos and interstitials "load" without a network,
+// and showing one prints that an ad showed and raises the events a real ad raises.
 using System;
 using System.Collections.Generic;
 using MarcTron.Plugin.CustomEventArgs;
@@ -33,9 +33,12 @@ namespace MarcTron.Plugin
 
     public static class CrossMTAdmob
     {
-        static readonly Lazy<IMTAdmob> current = new Lazy<IMTAdmob>(() => new AdService());
+        static IMTAdmob current = new AdService();
 
-        public static IMTAdmob Current => current.Value;
+        public static IMTAdmob Current => current;
+
+        /// <summary>A new launch is a new process: no ad is loaded yet.</summary>
+        internal static void Relaunch() => current = new AdService();
     }
 
     class AdService : IMTAdmob
@@ -51,10 +54,14 @@ namespace MarcTron.Plugin
         public event EventHandler OnRewardedVideoAdCompleted;
         public event EventHandler OnRewardedVideoStarted;
 
+        /// <summary>The video arrives a moment later, on the main thread, as a real ad's load does.</summary>
         public void LoadRewardedVideo(string adUnit)
         {
-            rewardedLoaded = true;
-            OnRewardedVideoAdLoaded?.Invoke(this, EventArgs.Empty);
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+            {
+                rewardedLoaded = true;
+                OnRewardedVideoAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
         }
 
         public bool IsRewardedVideoLoaded() => rewardedLoaded;

@@ -46,6 +46,7 @@ namespace loopChamp.Stubs
                 });
             }
             current = new Phone();
+            MarcTron.Plugin.CrossMTAdmob.Relaunch();
             current.mainThread.Crashed = current.Crashes.Add;
             current.Run(() =>
             {

@@ -321,6 +321,7 @@ namespace loopChamp.Views
             {
                 swampCount++;
             }
+            ApothecaryCalc();
             foreach (PathTile pt in _artifacts.PathTiles.Where(p => p.tileType == "Bridge"))
             {
                 bridgeCount++;

@@ -379,7 +379,7 @@ namespace loopChamp.Views
                 //turn off ethreal aura
                 ESelectOff();
                 var imageButton = (ImageButton)this.FindByName(selectedTile);
-                if (tile.name != "Demo")
+                if (tile.name != "Demolition")
                 {
                     // Demo does not change the tile image; removal restores it below from
                     // saveGameImage.

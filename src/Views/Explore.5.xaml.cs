@@ -703,12 +703,12 @@ namespace loopChamp.Views
         }
 
         /// <summary>
-        /// Each option toggle keeps its state in ClassId, "0" for off and "1" for on, alongside the
-        /// bool field it drives.
+        /// Each option toggle flips the bool field it drives, which LoadConfig may have loaded, and
+        /// mirrors it in ClassId, "0" for off and "1" for on.
         /// </summary>
         private void OptionTutorialClicked(object sender, EventArgs e)
         { 
-            if (optionsTutorial.ClassId == "0")
+            if (!optionTutorial)
             {
                 optionsTutorial.ClassId = "1";
                 optionsTutorial.Source = "onBtn.png";
@@ -724,7 +724,7 @@ namespace loopChamp.Views
 
         private void WalkSpeedClicked(object sender, EventArgs e)
         {
-            if (optionsWalkSpeed.ClassId == "0")
+            if (!optionSpeed)
             {
                 optionsWalkSpeed.ClassId = "1";
                 optionsWalkSpeed.Source = "onBtn.png";
@@ -741,7 +741,7 @@ namespace loopChamp.Views
 
         private void OptionPauseClicked(object sender, EventArgs e)
         {
-            if (optionsPause.ClassId == "0")
+            if (!pauseAfterFight)
             {
                 optionsPause.ClassId = "1";
                 optionsPause.Source = "onBtn.png";
@@ -761,7 +761,7 @@ namespace loopChamp.Views
         private void OptionMuteClicked(object sender, EventArgs e)
         {
            
-            if (optionsMute.ClassId == "0")
+            if (!optionMute)
             { 
                 optionsMute.ClassId="1";
                 optionsMute.Source = "onBtn.png";

@@ -35,7 +35,7 @@ namespace loopChamp.Views
             if (!devMode)
             {
                 //go to store
-                if (await MakePurchase())
+                if (await ShowPurchaseDialog())
                 {
                     await DisplayAlert("Unlocked", "Ads have been removed!", "OK");
                 }
@@ -49,7 +49,7 @@ namespace loopChamp.Views
             {//block for debug purchase testing
                 if (hasPurchased)
                 {
-                    if (await MakePurchase())
+                    if (await ShowPurchaseDialog())
                     {
                         await DisplayAlert("Unlocked", "Ads have been removed!", "OK");
                     }

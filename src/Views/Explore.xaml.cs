@@ -870,7 +870,7 @@ namespace loopChamp.Views
                     fp = -1;
                 }
 
-                if (right > -1)
+                if (ptBtnId % maxCol != 0) // not past the last column
                 { //search right
                     fp = _artifacts.EtherealTiles.FindIndex(p => p.btnId == "grid" + right);
                 }
@@ -880,7 +880,7 @@ namespace loopChamp.Views
                     fp = -1;
                 }
 
-                if (left > -1)
+                if ((ptBtnId - 1) % maxCol != 0) // not before the first column
                 { //search left
                     fp = _artifacts.EtherealTiles.FindIndex(p => p.btnId == "grid" + left);
                 }

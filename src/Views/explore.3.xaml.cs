@@ -588,13 +588,14 @@ namespace loopChamp.Views
                 {
                     mob.fightCurrentImg = mob.fightGuard;
                 }
-                // Health below 1 is clamped to 0. This runs on every call, so a mob that is
-                // already dead is counted again in numberKilled on each later update.
+                // Health below 1 is clamped to 0. This runs on every call, so a mob is counted in
+                // numberKilled only on the update that first shows it dead.
                 if (mob.Health < 1)
                 {
+                    if (mob.fightCurrentImg != mob.fightDead)
+                        summary.numberKilled++;
                     mob.fightCurrentImg = mob.fightDead;
                     mob.Health = 0;
-                    summary.numberKilled++;
                     if (mob.Power > summary.strongMobPower)
                     {
                         summary.strongMobPower = mob.Power;
