@@ -101,6 +101,10 @@ namespace loopChamp.Tests
         public List<string> LootBar() =>
             Enumerable.Range(1, 5).Select(n => Source("loot" + n)).Where(s => s != "none").ToList();
 
+        /// <summary>The creatures' images on the path (their ClassIds), where a player sees them.</summary>
+        public List<string> Creatures() => Read("pathGrid", g => ((Grid)g).Children.OfType<Image>()
+            .Where(i => i.StyleId == null && i.ClassId != null && i.ClassId.StartsWith("mobi") && i.IsVisible).Select(i => i.ClassId).ToList());
+
         public static dynamic Saved(string key) => JsonConvert.DeserializeObject(CrossSettings.Current.GetValueOrDefault(key, ""));
     }
 
