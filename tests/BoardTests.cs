@@ -102,7 +102,7 @@ namespace loopChamp.Tests
                 var seen = new HashSet<string>();
                 Func<Func<bool>, Func<bool>> watching = condition => () =>
                 {
-                    string at = game.Read("champ", c => Xamarin.Forms.Grid.GetRow(c) + "," + Xamarin.Forms.Grid.GetColumn(c));
+                    string at = game.Cell("champ");
                     Assert.Contains(at, cells);
                     seen.Add(at);
                     return condition();

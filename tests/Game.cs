@@ -65,7 +65,11 @@ namespace loopChamp.Tests
 
         public void Tap(string name) => Assert.Equal("tapped " + name, Phone.Tap(name));
 
-        public T Read<T>(string name, Func<View, T> read) => Phone.Run(() => read((View)Phone.TopPage.FindByName(name)));
+        public T Read<T>(string name, Func<View, T> read) => Phone.Run(() => read((View)Phone.TopPage.FindByName(name)
+            ?? ((Grid)Phone.TopPage.FindByName("pathGrid")).Children.Single(c => c.StyleId == null && c.ClassId == name)));
+
+        /// <summary>The grid row and column where a control, the hero or a creature stands.</summary>
+        public string Cell(string name) => Read(name, v => Grid.GetRow(v) + "," + Grid.GetColumn(v));
 
         public string Text(string name) => Read(name, v => ((Label)v).Text);
 
@@ -138,7 +142,7 @@ namespace loopChamp.Tests
         public string[] UnlockedPerks = new string[0];
         public string[] SelectedPerks = new string[0];
 
-        public static object Perk(string name) => new { Name = name, imgSrc = "perk.png", Desc = name + " perk", control = PerkControls[name] };
+        public static object Perk(string name) => new { Name = name, imgSrc = "perk.png", Desc = name, control = PerkControls[name] };
 
         public static object Item(string name, string slot, string image, int avoid = 0, int defense = 0, int health = 0, int power = 0, int lifeGain = 0) =>
             new { name, slot, imgSource = image, lootType = "equipment", avoid, defense, health, power, lifeGain, rarity = 0, level = 1, lootDrop = true };

@@ -707,13 +707,16 @@ namespace loopChamp.Views
                 player.Aoe -= item.aoe;
 
                 // LifeGain and Avoid are rebuilt from the equipped sum before the item's own value
-                // is subtracted. This expects the item to still be in equipped when it is removed.
+                // is subtracted, and held at their caps, whose excess the equip already converted.
+                // This expects the item to still be in equipped when it is removed.
                 player.LifeGain = ReCalcLifeGain();
                 player.LifeGain -= item.lifeGain;
+                if (player.LifeGain > lifeGainCap) { player.LifeGain = lifeGainCap; }
                 player.Magic -= item.magic;
 
                 player.Avoid = ReCalcAvoid();
                 player.Avoid -= item.avoid;
+                if (player.Avoid > avoidCap) { player.Avoid = avoidCap; }
                 // bonusDefense and bonusHealth are removed together with the base stats.
                 player.Defense -= (item.defense + item.bonusDefense);
 
