@@ -50,6 +50,8 @@ namespace loopChamp.Tests
         public void Dispose()
         {
             Phone?.Quit();
+            // The game saves each new loop on a worker thread; let it finish in this test's storage.
+            Thread.Sleep(300);
             Assert.Empty(Phone?.Crashes ?? new List<Exception>());
         }
 
@@ -144,8 +146,8 @@ namespace loopChamp.Tests
 
         public static object Perk(string name) => new { Name = name, imgSrc = "perk.png", Desc = name, control = PerkControls[name] };
 
-        public static object Item(string name, string slot, string image, int avoid = 0, int defense = 0, int health = 0, int power = 0, int lifeGain = 0) =>
-            new { name, slot, imgSource = image, lootType = "equipment", avoid, defense, health, power, lifeGain, rarity = 0, level = 1, lootDrop = true };
+        public static object Item(string name, string slot, string image, int avoid = 0, int defense = 0, int health = 0, int power = 0, int lifeGain = 0, int magic = 0) =>
+            new { name, slot, imgSource = image, lootType = "equipment", avoid, defense, health, power, lifeGain, magic, rarity = 0, level = 1, lootDrop = true };
 
         public static object Tile(string name, string slot) =>
             new { name, slot, imgSource = TileImages[name], lootType = slot == "Tile" ? "tile" : "etile", desc = name, influences = slot == "eTile" };
