@@ -69,10 +69,7 @@ namespace MarcTron.Plugin
         public void ShowRewardedVideo()
         {
             if (!rewardedLoaded)
-            {
-                OnRewardedVideoAdFailedToLoad?.Invoke(this, new MTEventArgs());
                 return;
-            }
             rewardedLoaded = false;
             Console.WriteLine("[ads] rewarded video showed");
             OnRewardedVideoStarted?.Invoke(this, EventArgs.Empty);

@@ -52,7 +52,7 @@ namespace loopChamp.Stubs
             {
                 current.App = createApp();
                 current.App.ModalPushed += (s, e) => { Below(e.Modal)?.SendDisappearing(); Show(e.Modal); };
-                current.App.ModalPopped += (s, e) => { e.Modal.SendDisappearing(); current.App.MainPage.Navigation.ModalStack.LastOrDefault()?.SendAppearing(); if (current.App.MainPage.Navigation.ModalStack.Count == 0) current.App.MainPage.SendAppearing(); };
+                current.App.ModalPopped += (s, e) => { e.Modal.SendDisappearing(); current.TopPage.SendAppearing(); };
                 Show(current.App.MainPage);
                 current.App.SendStart();
             });

@@ -12,8 +12,7 @@ namespace loopChamp.Tests
         {
             using (var game = new Game().Launch())
             {
-                game.Tap("newGame");
-                game.WaitUntil(() => game.Page == typeof(Explore), "the board opens");
+                new SavedRun { CompletedLoops = 1 }.Continue(game, pauseAfterFight: true);
                 game.Tap("pauseBtn");
                 game.WaitUntil(() => game.Visible("fightGrid"), "a fight");
                 Assert.False(game.Paused);
@@ -22,6 +21,24 @@ namespace loopChamp.Tests
                 Assert.EndsWith("HP:0", game.Text("mobFLbl"));
                 Assert.NotEmpty(game.LootBar());
                 Assert.True(game.Paused);
+            }
+        }
+
+        [Fact]
+        public void KillCount_EachCreatureKilledCountsOnce_EvenWhenOthersFightOn()
+        {
+            using (var game = new Game().Launch())
+            {
+                // Power 1000 kills a creature with each hit (1000 damage), one at a time; the camps
+                // attract pairs of mosquitos, so some fights go on after a kill.
+                var run = new SavedRun { CompletedLoops = 3, Aoe = 0 };
+                run.PathTypes[3] = run.PathTypes[6] = run.PathTypes[21] = "Camp";
+                run.Continue(game);
+                game.Tap("pauseBtn");
+                game.WaitUntil(() => game.Text("loopLbl") == "Loop:5", "the next loop");
+                var summary = Game.Saved("SaveSummary");
+                Assert.True((int)summary.numberKilled > 0);
+                Assert.Equal((int)summary.dmgDealt / 1000, (int)summary.numberKilled);
             }
         }
 

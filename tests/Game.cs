@@ -50,8 +50,6 @@ namespace loopChamp.Tests
         public void Dispose()
         {
             Phone?.Quit();
-            // The game saves each new loop on a worker thread; let it finish in this test's storage.
-            Thread.Sleep(300);
             Assert.Empty(Phone?.Crashes ?? new List<Exception>());
         }
 
@@ -196,12 +194,12 @@ namespace loopChamp.Tests
             return values;
         }
 
-        /// <summary>Writes the run and continues it from the start page, walking fast and not pausing after fights.</summary>
-        public void Continue(Game game)
+        /// <summary>Writes the run and continues it from the start page, walking fast.</summary>
+        public void Continue(Game game, bool pauseAfterFight = false)
         {
             Write();
             game.Option("_optionsWalkSpeed", true);
-            game.Option("_optionsPause", false);
+            game.Option("_optionsPause", pauseAfterFight);
             game.Relaunch();
             game.Tap("contGame");
             game.WaitUntil(() => game.Page == typeof(Views.Explore), "the board opens");

@@ -327,9 +327,10 @@ namespace loopChamp.Views
                 bridgeCount++;
             }
 
-            // No save happens on loop 1. The save runs on a worker task and is not awaited.
+            // No save happens on loop 1. The save runs here, on the main thread, so it sees the
+            // run whole and not while the spawns below change it.
             if (loopCount > 1)
-                Task.Run(() => SaveGame());
+                SaveGame();
 
             // Loop 16 grants a perk choice. Loops that are multiples of 15 give a Cave vampire and
             // extra spawns.
