@@ -15,7 +15,7 @@ namespace MarcTron.Plugin
 {
     public interface IMTAdmob
     {
-        List<string> TestDevices { get; set; }
+        List<string> TestDevices { get; }
 
         event EventHandler<MTEventArgs> OnRewarded;
         event EventHandler<MTEventArgs> OnRewardedVideoAdFailedToLoad;
@@ -46,7 +46,7 @@ namespace MarcTron.Plugin
         bool rewardedLoaded;
         bool interstitialLoaded;
 
-        public List<string> TestDevices { get; set; } = new List<string>();
+        public List<string> TestDevices { get; } = new List<string>();
 
         public event EventHandler<MTEventArgs> OnRewarded;
         public event EventHandler<MTEventArgs> OnRewardedVideoAdFailedToLoad;

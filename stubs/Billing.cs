@@ -28,9 +28,6 @@ namespace Plugin.InAppBilling
 
     public class InAppBillingPurchaseException : Exception
     {
-        public InAppBillingPurchaseException(string message) : base(message)
-        {
-        }
     }
 
     public interface IInAppBilling

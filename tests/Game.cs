@@ -50,6 +50,8 @@ namespace loopChamp.Tests
         public void Dispose()
         {
             Phone?.Quit();
+            try { Directory.Delete(folder, true); }
+            catch (IOException) { }
             Assert.Empty(Phone?.Crashes ?? new List<Exception>());
         }
 
