@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using loopChamp.Stubs;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xunit;
@@ -136,7 +137,7 @@ namespace loopChamp.Tests
         };
 
         public int CompletedLoops = 4;
-        public int Health = 500, MaxHP = 500, Power = 1000, Aoe = 1000, Defense = 0, Avoid = 0, LifeGain = 0, Magic = 0;
+        public int Health = 500, MaxHP = 500, Power = 1000, Aoe = 1000, Defense = 0, LifeGain = 0, Magic = 0;
         public Dictionary<int, string> PathTypes = new Dictionary<int, string> { [1] = "Fort" };
         public Dictionary<int, string> EtherealTypes = new Dictionary<int, string>();
         public List<object> Equipment = new List<object>();
@@ -175,7 +176,8 @@ namespace loopChamp.Tests
                 }),
                 EtherealTiles = ethereal.Select(n => new { btnId = "grid" + n, tileType = EtherealTypes.TryGetValue(n, out var type) ? type : null, pathX = n / 8 }),
             };
-            var player = new { Name = "Player", Health, MaxHP, Power, Aoe, Defense, Avoid, LifeGain, Magic, imageSource = "champ.png", attackSound = "heroAttack.mp3" };
+            // The game saves the hero's Avoid as its own 1 plus what is equipped.
+            var player = new { Name = "Player", Health, MaxHP, Power, Aoe, Defense, Avoid = 1 + Equipment.Sum(e => (int)JObject.FromObject(e)["avoid"]), LifeGain, Magic, imageSource = "champ.png", attackSound = "heroAttack.mp3" };
             var settings = CrossSettings.Current;
             settings.AddOrUpdateValue("SaveLoopCount", CompletedLoops);
             settings.AddOrUpdateValue("SavePlayer", JsonConvert.SerializeObject(player));

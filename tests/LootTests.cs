@@ -19,7 +19,7 @@ namespace loopChamp.Tests
                 Assert.StartsWith("Boots", game.Text("lootDesc"));
                 Assert.True(game.Visible("equipButton"));
                 game.Tap("equipButton");
-                Assert.Equal(2, game.Stat("avoidval"));
+                Assert.Equal(3, game.Stat("avoidval"));
                 Assert.Equal(1, game.Stat("defval"));
                 Assert.Equal(503, game.Stat("maxHPval"));
                 Assert.Equal("boots.png", game.Source("bootsimgo"));
@@ -68,7 +68,7 @@ namespace loopChamp.Tests
                 var run = new SavedRun();
                 run.LootBar.Add(SavedRun.Item("Dexterous\r\nBoots", "Boots", "boots.png", avoid: 80));
                 run.LootBar.Add(SavedRun.Item("Dagger\r\n", "Weapon", "dagger.png", lifeGain: 70));
-                run.LootBar.Add(SavedRun.Item("Boots\r\n", "Boots", "boots.png"));
+                run.LootBar.Add(SavedRun.Item("Boots\r\n", "Boots", "boots.png", avoid: 1));
                 run.LootBar.Add(SavedRun.Item("Sword\r\n", "Weapon", "sword.png"));
                 run.Continue(game);
 
@@ -83,7 +83,7 @@ namespace loopChamp.Tests
 
                 game.Tap("loot1");
                 game.Tap("equipButton");
-                Assert.Equal(0, game.Stat("avoidval"));
+                Assert.Equal(2, game.Stat("avoidval"));
                 Assert.Equal(0, game.Stat("defval"));
                 game.Tap("loot1");
                 game.Tap("equipButton");

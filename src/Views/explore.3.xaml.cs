@@ -706,8 +706,9 @@ namespace loopChamp.Views
                 player.Power -= item.power;
                 player.Aoe -= item.aoe;
 
-                // LifeGain and Avoid are rebuilt from the equipped sum before the item's own value
-                // is subtracted, and held at their caps, whose excess the equip already converted.
+                // LifeGain and Avoid are rebuilt from the equipped sum (Avoid with the hero's own
+                // Avoid added) before the item's own value is subtracted, and held at their caps,
+                // whose excess the equip already converted.
                 // This expects the item to still be in equipped when it is removed.
                 player.LifeGain = ReCalcLifeGain();
                 player.LifeGain -= item.lifeGain;
@@ -736,7 +737,7 @@ namespace loopChamp.Views
 
         private int ReCalcAvoid()
         {
-            int avoidSum = 0;
+            int avoidSum = new Helper.Artifacts().Populate().Beings.Find(b => b.Name == "Player").Avoid;
             foreach (Item e in equipped)
             {
                 avoidSum += e.avoid;
