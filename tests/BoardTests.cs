@@ -113,6 +113,9 @@ namespace loopChamp.Tests
                 Assert.True(seen.Count > 5);
                 Assert.True(game.Stat("playerHPVal") >= 100 + 175, "the fort heals 35% of Max HP: ");
                 Assert.NotEmpty(game.Creatures());
+                // Creatures gone from a tile, fought or moved on, leave the board's grid too.
+                Assert.Empty(game.Read("pathGrid", g => ((Xamarin.Forms.Grid)g).Children.OfType<Xamarin.Forms.Image>()
+                    .Where(i => i.StyleId == null && i.ClassId != null && i.ClassId.StartsWith("mobi") && !i.IsVisible).ToList()));
             }
         }
 

@@ -43,6 +43,50 @@ namespace loopChamp.Tests
         }
 
         [Fact]
+        public void LostFight_EndsAsALossOnly_EvenWhenAreaDamageKilledTheLastListedCreature()
+        {
+            using (var game = new Game().Launch())
+            {
+                // At loop 15 the camp holds two mosquitos and one more creature. At 89% corruption
+                // a mosquito has 1548 HP and any other creature at least 1565, so area damage of
+                // 1550 kills only the mosquitos, and the survivor's first blow kills the hero. The
+                // creatures' order is random: the case here is a mosquito listed last.
+                for (int attempt = 0; ; attempt++)
+                {
+                    Assert.True(attempt < 20, "no fight listed a mosquito last");
+                    var run = new SavedRun { CompletedLoops = 14, Health = 1, MaxHP = 1, Power = 0, Aoe = 1550 };
+                    run.PathTypes[2] = "Camp";
+                    run.Continue(game);
+                    game.Tap("pauseBtn");
+                    game.WaitUntil(() => game.Visible("summaryGrid") || game.LootBar().Any(), "the camp's fight");
+                    if (!game.Visible("summaryGrid"))
+                        continue;
+                    Assert.Empty(game.LootBar());
+                    Assert.DoesNotMatch("HP:0$", game.Text("mobFLbl"));
+                    if (game.Source("mob3F") == "mosqDead.png")
+                        break;
+                }
+            }
+        }
+
+        [Fact]
+        public void Corruption_AtLoop15BelowTheTopBand_StrengthensTheCreaturesByItsShare()
+        {
+            using (var game = new Game().Launch())
+            {
+                // 14 of the 18 path tiles are corrupt, 78%: a vampire's Power factor rises from 0.5
+                // to 1.28 and its Magic factor from 0.45 to 1.23, so at loop 15 it deals 76 + 32.
+                var run = new SavedRun { CompletedLoops = 14 };
+                run.PathTypes[2] = run.PathTypes[3] = run.PathTypes[4] = "Cave";
+                run.Continue(game);
+                Assert.Equal("78%", game.Text("corruptionVal"));
+                game.Tap("pauseBtn");
+                game.WaitUntil(() => game.Text("mobFStatsHeader") == "Vampire", "the vampire's fight");
+                Assert.Contains("Damage: 108", game.Text("mobFStats"));
+            }
+        }
+
+        [Fact]
         public void Summary_ALossShowsTheLostAlertAndTheSummary_AndCloseGoesToANewStartPage()
         {
             using (var game = new Game().Launch())

@@ -133,9 +133,9 @@ namespace loopChamp.Views
                     // cancels the move.
                     if (_artifacts.PathTiles[i].tileType == "Fort")
                         randomDirectionInt = 1;
-                    // A move also fails if the target tile already holds 3 beings, which is the
-                    // same cap SpawnCreature uses.
-                    if (randomDirectionInt > 1 && _artifacts.PathTiles[i].Beings.Count < 3)
+                    // A move also fails if the target tile already holds 3 beings, counting the
+                    // moves onto it decided in this pass, which is the same cap SpawnCreature uses.
+                    if (randomDirectionInt > 2 && _artifacts.PathTiles[i].Beings.Count + slime2Add.Count(s => s.Key == i) < 3)
                     {
                         // A moving creature is destroyed, image and all, then spawned fresh on the
                         // new tile. So it gets new stats and a new mobiID rather than being
@@ -144,6 +144,7 @@ namespace loopChamp.Views
                         g.Source = null;
                         g.IsVisible = false;
                         mobImages.Remove(g);
+                        pathGrid.Children.Remove(g);
 
                         int index1 = _artifacts.PathTiles.FindIndex(pt => pt.btnId == kvp.Key.Item1);
                         _artifacts.PathTiles[index1].Beings.Remove(_artifacts.PathTiles[index1].Beings.Find(ptSlime => ptSlime.mobiID == kvp.Value));
@@ -625,11 +626,11 @@ namespace loopChamp.Views
                 minSpawnCount = UnOccupiedTiles.Count;
             if (minSpawnCount > 0)
             {
-                // Starting from i tops up to the minimum with random tiles. r.Next(1, Count) never
-                // picks the last free tile, and the same tile can be picked more than once.
+                // Starting from i tops up to the minimum with random tiles. r.Next(1, Count + 1)
+                // can pick any free tile, and the same tile can be picked more than once.
                 for (; i < minSpawnCount; i++)
                 {
-                    randomTileSelect = r2.Next(1, UnOccupiedTiles.Count);
+                    randomTileSelect = r2.Next(1, UnOccupiedTiles.Count + 1);
                     randomChance = r2.Next(0, shrinesAdjust + 1);
                     if (randomChance == 0)
                         SpawnCreature(new Slime().Create(), UnOccupiedTiles[randomTileSelect - 1]);
@@ -682,6 +683,7 @@ namespace loopChamp.Views
                     index1.Source = null;
                     index1.IsVisible = false;
                     mobImages.Remove(index1);
+                    pathGrid.Children.Remove(index1);
                 }
 
             }

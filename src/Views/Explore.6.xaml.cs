@@ -658,7 +658,7 @@ namespace loopChamp.Views
                     //load placeholder interstitial
                     if (CrossMTAdmob.Current.TestDevices.Contains("YOUR_TEST_DEVICE_ID"))
                     {
-                        CrossMTAdmob.Current.LoadInterstitial("ca-app-pub-3940256099942544/5224354917");
+                        CrossMTAdmob.Current.LoadInterstitial("ca-app-pub-3940256099942544/1033173712");
                     }
                     else
                     {
@@ -764,9 +764,9 @@ namespace loopChamp.Views
         }
         void DisableEvents()
         {
-            // OnRewardedVideoStarted is not unsubscribed here, but the flag still lets SetEvents
-            // add the other four handlers again.
+            // The flag lets SetEvents add all five handlers again.
             _shouldSetAdEvents = true;
+            CrossMTAdmob.Current.OnRewardedVideoStarted -= Current_OnRewardedVideoStarted;
             CrossMTAdmob.Current.OnRewardedVideoAdLoaded -= Current_OnRewardedVideoAdLoaded;
             CrossMTAdmob.Current.OnRewardedVideoAdFailedToLoad -= Current_OnRewardedVideoAdFailedToLoad;
             CrossMTAdmob.Current.OnRewarded -= Current_OnRewarded;

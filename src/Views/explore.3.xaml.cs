@@ -214,7 +214,7 @@ namespace loopChamp.Views
             }
 
             // player has won fight
-            if ((mobs.Count == 1 && mobs[0].Health < 1) || (mobs.Count == 2 && mobs[1].Health < 1) || (mobs.Count == 3 && mobs[2].Health < 1))
+            else if ((mobs.Count == 1 && mobs[0].Health < 1) || (mobs.Count == 2 && mobs[1].Health < 1) || (mobs.Count == 3 && mobs[2].Health < 1))
             {
                 PreCloseFight();
                 killedBoss = false;
@@ -357,11 +357,13 @@ namespace loopChamp.Views
             {
                 if (player.LifeGain > 0)
                 {
+                    // The scale-back waits for the enlarge; run at once, it would cancel it.
+                    double scale = healResult.Scale;
                     await Task.WhenAll(
-                    healResult.ScaleTo(healResult.Scale * 2, 500),
-                    healResult.TranslateTo(0, -100, 800),
-                    healResult.ScaleTo(healResult.Scale, 500)
+                    healResult.ScaleTo(scale * 2, 500),
+                    healResult.TranslateTo(0, -100, 800)
                     );
+                    await healResult.ScaleTo(scale, 500);
                 }
             }
         }
@@ -435,18 +437,18 @@ namespace loopChamp.Views
                     _being.MaxHP += Convert.ToInt32(corruptAmount * 1.1);
                     upLifeGain += corruptAmount / 3;
                     upAvoid += corruptAmount / 3;
-                    upDef += corruptAmount / 100;
-                    upMagic += corruptAmount / 100;
-                    upPower += corruptAmount / 100;
+                    upDef += corruptAmount / 100.0;
+                    upMagic += corruptAmount / 100.0;
+                    upPower += corruptAmount / 100.0;
                 }
                 else
                 {
                     _being.MaxHP += corruptAmount;
                     upLifeGain += corruptAmount / 4;
                     upAvoid += corruptAmount / 4;
-                    upDef += corruptAmount / 100;
-                    upMagic += corruptAmount / 100;
-                    upPower += corruptAmount / 100;
+                    upDef += corruptAmount / 100.0;
+                    upMagic += corruptAmount / 100.0;
+                    upPower += corruptAmount / 100.0;
                 }
             }
 
@@ -655,7 +657,7 @@ namespace loopChamp.Views
             defval.Text = player.Defense.ToString();
             magicShieldval.Text = player.MagicShields.ToString();
             player.fightStats = Environment.NewLine + "Hero" + Environment.NewLine +
-                "   Max HP: " + player.Health + Environment.NewLine +
+                "   Max HP: " + player.MaxHP + Environment.NewLine +
                 "    Power: " + player.Power + Environment.NewLine +
                 "  Defense: " + player.Defense + Environment.NewLine +
                 "Avoidance: " + player.Avoid + Environment.NewLine +
