@@ -78,18 +78,18 @@ namespace loopChamp
         {
             // Both counts are decimal so the division keeps its fraction. With ints, 1 of 3 would
             // give 0 before the multiply by 100.
-            decimal corruptAmount = pathTiles.Count;
-            decimal currentCorruptAmnt = 0;
+            decimal tileCount = pathTiles.Count;
+            decimal corruptCount = 0;
 
             foreach(Artifacts.PathTile pt in pathTiles)
             {
                 if (IsCorrupt(pt))
-                    currentCorruptAmnt++;
+                    corruptCount++;
             }
 
             // Convert.ToInt32 rounds half to even. 1 of 3 tiles gives 33.33 and becomes 33. 1 of 8
             // gives 12.5 and becomes 12, while 3 of 8 gives 37.5 and becomes 38.
-            return Convert.ToInt32(Convert.ToDecimal(currentCorruptAmnt / corruptAmount) * 100);
+            return Convert.ToInt32(Convert.ToDecimal(corruptCount / tileCount) * 100);
         }
 
         /// <summary>

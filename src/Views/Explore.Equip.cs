@@ -105,19 +105,19 @@ namespace loopChamp.Views
                 if (tile.influences)
                 {
                     eSelect.IsVisible = true;
-                    // For example, with maxCol 5, cell 3 gives check -2, so no top marker is drawn
+                    // For example, with maxCol 5, cell 3 gives above -2, so no top marker is drawn
                     // on the first row.
-                    int check = gridnum - maxCol;
-                    int _check = gridnum + maxCol;
+                    int above = gridnum - maxCol;
+                    int below = gridnum + maxCol;
                     //draw Top
-                    if (check > 0)
+                    if (above > 0)
                     {
                         Grid.SetRow(esTop, currentGridRow - 1);
                         Grid.SetColumn(esTop, currentGridCol);
                         esTop.IsVisible = true;
                     }
                     //draw Bottom
-                    if (_check <= maxCol * maxRow)
+                    if (below <= maxCol * maxRow)
                     {
                         Grid.SetRow(esBottom, currentGridRow + 1);
                         Grid.SetColumn(esBottom, currentGridCol);

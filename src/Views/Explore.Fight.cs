@@ -729,12 +729,12 @@ namespace loopChamp.Views
 
         private int ReCalcLifeGain()
         {
-            int liveGainAmount = 0;
+            int lifeGainSum = 0;
             foreach (Item e in equipped)
             {
-                liveGainAmount += e.lifeGain;
+                lifeGainSum += e.lifeGain;
             }
-            return liveGainAmount;
+            return lifeGainSum;
         }
 
         private int ReCalcAvoid()

@@ -99,12 +99,12 @@ namespace loopChamp.Views
 
             foreach (PathTile pt in _artifacts.PathTiles.Where(p => p.Beings.Exists(b => b.mover == true)))
             {
-                foreach (Being slimeName in pt.Beings.Where(b => b.mover == true))
+                foreach (Being mover in pt.Beings.Where(b => b.mover == true))
                 {
-                    bool exitLoop = slimeIDs.ContainsValue(slimeName.mobiID);
+                    bool exitLoop = slimeIDs.ContainsValue(mover.mobiID);
                     // The key includes the mobiID, so each mover is added once. exitLoop is not
                     // used.
-                    slimeIDs.Add((pt.btnId, slimeName.Name, slimeName.mobiID), slimeName.mobiID);
+                    slimeIDs.Add((pt.btnId, mover.Name, mover.mobiID), mover.mobiID);
                 }
             }
 
@@ -677,13 +677,13 @@ namespace loopChamp.Views
 
             foreach (Being b in pathTile.Beings)
             {
-                Image index1 = mobImages.Find(m => m.ClassId == b.mobiID);
-                if (index1 != null)
+                Image mobImage = mobImages.Find(m => m.ClassId == b.mobiID);
+                if (mobImage != null)
                 {
-                    index1.Source = null;
-                    index1.IsVisible = false;
-                    mobImages.Remove(index1);
-                    pathGrid.Children.Remove(index1);
+                    mobImage.Source = null;
+                    mobImage.IsVisible = false;
+                    mobImages.Remove(mobImage);
+                    pathGrid.Children.Remove(mobImage);
                 }
 
             }

@@ -302,9 +302,9 @@ namespace loopChamp.Views
                 fightGrid.IsEnabled = true;
                 fightGrid.IsVisible = true;
                 spawnmob = new Artifacts.Slime().Create();
-                List<Artifacts.Being> cube = new List<Artifacts.Being>();
-                cube.Add(spawnmob);
-                Fight(cube);
+                List<Artifacts.Being> beings = new List<Artifacts.Being>();
+                beings.Add(spawnmob);
+                Fight(beings);
             }
             else
             {
