@@ -89,7 +89,7 @@ namespace loopChamp
 
             // Convert.ToInt32 rounds half to even. 1 of 3 tiles gives 33.33 and becomes 33. 1 of 8
             // gives 12.5 and becomes 12, while 3 of 8 gives 37.5 and becomes 38.
-            return Convert.ToInt32(Convert.ToDecimal(corruptCount / tileCount) * 100);
+            return Convert.ToInt32(corruptCount / tileCount * 100);
         }
 
         /// <summary>

@@ -808,12 +808,12 @@ namespace loopChamp.Views
                             // Convert.ToInt32 rounds half to even. For example, avoid 1 at level 2
                             // gives 0.7, which rounds to 1, and defense 1 at level 1.5 would give
                             // 0.75, which rounds to 1.
-                            itm.health = Convert.ToInt32(itm.health * itm.level);
+                            itm.health = itm.health * itm.level;
                             itm.avoid = Convert.ToInt32(itm.avoid * (itm.level * .35) );
                             itm.lifeGain = Convert.ToInt32(itm.lifeGain * (itm.level * .55));
                             itm.defense = Convert.ToInt32(itm.defense * (itm.level * .5));
-                            itm.magic = Convert.ToInt32(itm.magic * itm.level);
-                            itm.power = Convert.ToInt32(itm.power * itm.level);
+                            itm.magic = itm.magic * itm.level;
+                            itm.power = itm.power * itm.level;
                             itm.aoe = Convert.ToInt32(itm.aoe * (itm.level * .50));
                         }
                         

@@ -99,7 +99,7 @@ namespace loopChamp.Views
                         int healAmount = 0;
                         // Life gain is a percentage of the damage dealt. For example, 40 damage
                         // with LifeGain 15 heals 6. Any positive result below 1 is raised to 1.
-                        healAmount = Convert.ToInt32(((decimal)attackDamage / 100) * (decimal)player.LifeGain);
+                        healAmount = Convert.ToInt32(((decimal)attackDamage / 100) * player.LifeGain);
                         if (healAmount < 1)
                             healAmount = 1;
                         HealBeing(player, healAmount);
@@ -425,7 +425,7 @@ namespace loopChamp.Views
             {
                 if (corruptAmount > 85)
                 {
-                    _being.MaxHP += Convert.ToInt32(corruptAmount * 2);
+                    _being.MaxHP += corruptAmount * 2;
                     upLifeGain += corruptAmount / 2;
                     upAvoid += corruptAmount / 2;
                     upDef += corruptAmount / 2;
@@ -454,7 +454,7 @@ namespace loopChamp.Views
 
             // MaxHP / 2 is integer division before the multiply. For example, MaxHP 21 with
             // modifier 3 gives 21 + 10*3 = 51.
-            _being.MaxHP += Convert.ToInt32(_being.MaxHP / 2) * _finalModifier;
+            _being.MaxHP += _being.MaxHP / 2 * _finalModifier;
             // Health is set here, before the lifeGain cap adds MaxHP further down, so that extra
             // MaxHP does not raise the starting Health.
             _being.Health = _being.MaxHP;
@@ -543,11 +543,11 @@ namespace loopChamp.Views
                 if (being.LifeGain > 0 && defenseResult > 0)
                 {
                     int healAmount = 0;
-                    healAmount = Convert.ToInt32(((decimal)defenseResult / 100) * (decimal)being.LifeGain);
+                    healAmount = Convert.ToInt32(((decimal)defenseResult / 100) * being.LifeGain);
                     if (healAmount < 1)
                         healAmount = 1;
                     HealBeing(being, healAmount);
-                    mhealResult.Text = healAmount.ToString(); ;
+                    mhealResult.Text = healAmount.ToString();
                     mhealResult.IsVisible = true;
                 }
             }
@@ -643,7 +643,7 @@ namespace loopChamp.Views
         {          
             playerHPVal.Text = player.Health.ToString();
             // The float cast avoids integer division, which would read 0 until health is full.
-            healthProg.Progress = (((float)player.Health / (float)player.MaxHP));
+            healthProg.Progress = (float)player.Health / player.MaxHP;
         }
 
         private void UpdateStats()

@@ -435,7 +435,7 @@ namespace loopChamp.Views
         {
             
 
-            loopCount = Convert.ToInt32(CrossSettings.Current.GetValueOrDefault("SaveLoopCount", 0));
+            loopCount = CrossSettings.Current.GetValueOrDefault("SaveLoopCount", 0);
             string sPlayer = CrossSettings.Current.GetValueOrDefault("SavePlayer", "");
             player = JsonConvert.DeserializeObject<Artifacts.Being>(sPlayer);
             string sPerks = CrossSettings.Current.GetValueOrDefault("SavePerks", "");
@@ -449,7 +449,7 @@ namespace loopChamp.Views
             summary = JsonConvert.DeserializeObject<Artifacts.Summary>(sSummary);
             string sLootBar = CrossSettings.Current.GetValueOrDefault("SaveLootBar", "");
             lootBarContainer = JsonConvert.DeserializeObject<List<Artifacts.Item>>(sLootBar);
-            upgradeModifier = Convert.ToInt32(CrossSettings.Current.GetValueOrDefault("SaveModifier", 0));
+            upgradeModifier = CrossSettings.Current.GetValueOrDefault("SaveModifier", 0);
             string sArtifacts = CrossSettings.Current.GetValueOrDefault("SaveArtifacts", "");
             _artifacts = JsonConvert.DeserializeObject<Artifacts>(sArtifacts);
 
