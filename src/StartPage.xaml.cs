@@ -48,14 +48,10 @@ namespace loopChamp
 
             ToggleContinueGame(saveExists);
 
-            string currentBuild = VersionTracking.CurrentBuild;
             string currentVersion = VersionTracking.CurrentVersion;
             vNumber.Text = "v" + currentVersion;
 
-            string versionString = VersionTracking.CurrentVersion;
-
             // Check if version has been updated, show notification of items to note.
-            string myAppBuild = VersionTracking.CurrentBuild;
             origNotifText = notifText.Text;
             // With a debugger attached the news overlay shows on every launch, so the paging in
             // notiClose_Clicked can be tested without a new build number.

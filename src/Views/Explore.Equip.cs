@@ -616,9 +616,8 @@ namespace loopChamp.Views
 
             if (nunToGenerate > 0)
             {
-                var randomLoot = new List<Item>();
                 //get the item to display
-                randomLoot = GrabRandomLoot(nunToGenerate);
+                var randomLoot = GrabRandomLoot(nunToGenerate);
                 //check for any equipment
                 bool anyEquipment = false;
                 if(randomLoot.FindIndex(c => (c.lootType == "equipment")) > -1)

@@ -392,7 +392,7 @@ namespace loopChamp.Views
         private List<Being> UpgradeMobInit(List<Being> mobs)
         {
             List<Being> upgradedMobs = new List<Being>();
-            Being upgradedMob = new Being();
+            Being upgradedMob;
             foreach (Being m in mobs)
             {
                 upgradedMob = UpgradeMob(m, finalModifier);

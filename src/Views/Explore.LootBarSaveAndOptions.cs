@@ -24,7 +24,7 @@ namespace loopChamp.Views
         private List<Artifacts.Item> GrabRandomLoot(int numberOfLootItems)
         {
             List <Artifacts.Item> lootToDrop = new List<Artifacts.Item>();
-            Artifacts.Item loot = new Artifacts.Item();
+            Artifacts.Item loot;
             Random random = new Random();
             int randLootItem = 0;
             int tutIndex = 0;
@@ -36,9 +36,6 @@ namespace loopChamp.Views
                 for (int i = 0; i < numberOfLootItems; i++)
                 {
 
-                    // This value is always overwritten before use in both branches of the if
-                    // below, so it never decides which item drops.
-                    randLootItem = random.Next(16, 20);
                     // Tutorial step "2" forces the first drop of this batch to be the Camp tile,
                     // then pauses and shows the next tutorial text. The pause button is disabled
                     // so the player has to close the tutorial to continue.
@@ -110,7 +107,6 @@ namespace loopChamp.Views
             // The sentinel matches no button id, so this clears any current selection before the
             // slots are rewritten.
             UnselectPreviousLoot("9x9x9x");
-            string methodname;
             int filledLootBarSlots = 0;
             int lootToRemove = 0;
             int emptyLootBarSlots = 0;
@@ -144,7 +140,7 @@ namespace loopChamp.Views
                 // After the shift, surviving items have moved to lower buttons, so their stored
                 // button ids are renumbered loot1, loot2 and so on.
                 ReseedLootContainer();
-                DebugLootBars(methodname = "reseedLootContainer");
+                DebugLootBars("reseedLootContainer");
             }
             else
             {
@@ -175,7 +171,7 @@ namespace loopChamp.Views
                 loot.imageButtonId = lootImage.ClassId;
                 lootBarContainer.Add(loot);
 
-                DebugLootBars(methodname = "lootBarContainer.Add");
+                DebugLootBars("lootBarContainer.Add");
                 // Items from a rewarded video are treated as clicked straight away through the
                 // normal loot click handler.
                 if (videoAdRewarded == true)
@@ -380,7 +376,7 @@ namespace loopChamp.Views
         /// </summary>
         private void GetAllBeings()
         {
-            Artifacts.Being being = new Artifacts.Being();
+            Artifacts.Being being;
 
             being = new Artifacts.Bat().Create();
             allBeings.Add(being);
@@ -453,10 +449,9 @@ namespace loopChamp.Views
             string sArtifacts = CrossSettings.Current.GetValueOrDefault("SaveArtifacts", "");
             _artifacts = JsonConvert.DeserializeObject<Artifacts>(sArtifacts);
 
-            int index = 1;
             // The grid buttons are named grid1 to gridN, where N = maxCol * maxRow. Example: 5 x 4
             // gives grid1 to grid20. Each is reset before the saved tiles are drawn.
-            for (index = 1; index < maxCol * maxRow + 1; index++)
+            for (int index = 1; index < maxCol * maxRow + 1; index++)
             {
                 var ib = (ImageButton)FindByName("grid" + index);
                 ib.Source = null;
@@ -567,8 +562,7 @@ namespace loopChamp.Views
         }
         private void TestSpawnClicked(object sender, EventArgs e)
         {
-            Artifacts.Item tile = new Artifacts.Item();
-            tile = _artifacts.Items.First(i => i.name == "Cave");
+            Artifacts.Item tile = _artifacts.Items.First(i => i.name == "Cave");
 
         }
 

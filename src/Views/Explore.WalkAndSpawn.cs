@@ -101,9 +101,7 @@ namespace loopChamp.Views
             {
                 foreach (Being mover in pt.Beings.Where(b => b.mover == true))
                 {
-                    bool exitLoop = slimeIDs.ContainsValue(mover.mobiID);
-                    // The key includes the mobiID, so each mover is added once. exitLoop is not
-                    // used.
+                    // The key includes the mobiID, so each mover is added once.
                     slimeIDs.Add((pt.btnId, mover.Name, mover.mobiID), mover.mobiID);
                 }
             }
@@ -666,12 +664,6 @@ namespace loopChamp.Views
 
         private void ClearMobImages(int x, int y)
         {
-
-            List<string> images = new List<string>();
-            foreach (Image m in mobImages)
-            {
-                images.Add(m.ClassId);
-            }
 
             pathTile = _artifacts.PathTiles.Find(t => t.pathX == x && t.pathY == y);
 

@@ -495,8 +495,7 @@ namespace loopChamp.Views
             var assembly = typeof(App).GetTypeInfo().Assembly;
             // Embedded resource names carry the default namespace prefix, so "Audio.equip.mp3"
             // resolves to "loopChamp.Audio.equip.mp3". A missing resource returns null.
-            System.IO.Stream audioStream = assembly.GetManifestResourceStream("loopChamp." + v);
-            return audioStream;
+            return assembly.GetManifestResourceStream("loopChamp." + v);
         }
 
         private void InitAllItems()
