@@ -84,6 +84,8 @@ namespace loopChamp.Views
 
                 targetIndex = mobs.FindIndex(b => b.Health > 0);
 
+                // A hit lands when the roll beats the target's Avoid. Next(1, 100) gives 1 to 99, so
+                // with Avoid 30 the rolls 31 to 99 hit, 69 of 99.
                 Boolean isAvoided = (rnd.Next(1, 100) > mobs[targetIndex].Avoid);
                 // Defense is subtracted directly, and the damage never drops below 1, so a hit
                 // always does some harm.
@@ -417,8 +419,6 @@ namespace loopChamp.Views
             double upAvoid = _finalModifier;
             double upDef = 0.45;
             double upMagic = 0.45;
-            // A hit lands when the roll beats the target's Avoid. Next(1, 100) gives 1 to 99, so
-            // with Avoid 30 the rolls 31 to 99 hit, 69 of 99.
             double upPower = 0.5;
 
             if (loopCount == 15) // corruption effect
